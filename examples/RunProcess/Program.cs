@@ -1,0 +1,33 @@
+using System;
+
+namespace ProcessThreads
+{
+   public class Program
+   {
+      public static int Main( string[] astrArgs )
+      {
+         if( astrArgs.Length == 0 )
+         {
+            Console.WriteLine( "RunProcess <command> [<arguments> [<waitMS> [elevate]]]" );
+            return 1;
+         }
+
+         string strStdOut = "";
+         string strStdErr = "";
+         int    iExitCode = 0;
+
+         new ProcessRunner().RunProcess( astrArgs[0],
+                                         astrArgs.Length > 1 ? astrArgs[1] : "",
+                                         astrArgs.Length > 2 ? Int16.Parse( astrArgs[2] ) : (Int16)0,
+                                         ref strStdOut,
+                                         ref strStdErr,
+                                         ref iExitCode,
+                                         astrArgs.Length > 3 && astrArgs[3] == "elevate" );
+
+         Console.WriteLine( "strStdOut: " + strStdOut );
+         Console.WriteLine( "strStdErr: " + strStdErr );
+         Console.WriteLine( "iExitCode: " + iExitCode );
+         return 0;
+      } // Main()
+   } // class Program
+} // namespace ProcessThreads
