@@ -15,10 +15,17 @@ namespace ProcessThreads
          string strStdOut = "";
          string strStdErr = "";
          int    iExitCode = 0;
+         Int16  i16WaitTimeMS = 0;
+
+         if( astrArgs.Length > 2 && false == Int16.TryParse( astrArgs[2], out i16WaitTimeMS ) )
+         {
+            Console.WriteLine( "<waitMS> must be 0 to 32767" );
+            return 1;
+         }
 
          new ProcessRunner().RunProcess( astrArgs[0],
                                          astrArgs.Length > 1 ? astrArgs[1] : "",
-                                         astrArgs.Length > 2 ? Int16.Parse( astrArgs[2] ) : (Int16)0,
+                                         i16WaitTimeMS,
                                          ref strStdOut,
                                          ref strStdErr,
                                          ref iExitCode,

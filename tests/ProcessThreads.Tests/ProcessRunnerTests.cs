@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -25,6 +26,22 @@ namespace ProcessThreads.Tests
          Assert.Equal( "oops\nagain\n", strStdErr );
          Assert.Equal( 3, iExitCode );
       } // RunProcessCapturesOutputErrorAndExitCode()
+
+      [Fact]
+      public void RunProcessReturnsAtWaitTimeWhenCommandRunsLonger()
+      {
+         string strStdOut = "";
+         string strStdErr = "";
+         int    iExitCode = 0;
+         Stopwatch oStopwatch = Stopwatch.StartNew();
+
+         new ProcessRunner().RunProcess( "sleep", "5", 500,
+                                         ref strStdOut, ref strStdErr, ref iExitCode );
+
+         Assert.True( oStopwatch.ElapsedMilliseconds < 4000 );
+         Assert.Contains( "InvalidOperationException", strStdOut );
+         Assert.Equal( -1, iExitCode );
+      } // RunProcessReturnsAtWaitTimeWhenCommandRunsLonger()
 
       [Fact]
       public void RunProcessWithElevationReturnsExitCodeOnly()

@@ -80,6 +80,8 @@ namespace ProcessThreads
             {
                oStdOutThread = new Thread( new ThreadStart( ReadStdOut ) );
                oStdErrThread = new Thread( new ThreadStart( ReadStdErr ) );
+               oStdOutThread.IsBackground = true;
+               oStdErrThread.IsBackground = true;
          
                // Start the accumulating threads
                oStdOutThread.Start();
@@ -97,7 +99,7 @@ namespace ProcessThreads
             }
         
             // Wait for the reader threads
-            if( false == bIsVistaOrLater )
+            if( false == bIsVistaOrLater && m_Process.HasExited )
             {
                oStdOutThread.Join();
                oStdErrThread.Join();
