@@ -37,7 +37,7 @@ namespace ProcessThreads
          m_strStdOut =  "\nRun Process: \"" + strCommandLineString + "\" " +
                         strArguments + "\n";
                         
-         m_strStdOut +=	"Working Directory: " + Directory.GetCurrentDirectory().ToString() + "\n";
+         m_strStdOut +=	"Working Directory: " + Directory.GetCurrentDirectory() + "\n";
          
          m_strStdErr =  "";
 
