@@ -46,11 +46,11 @@ namespace ProcessThreads
          oStartInfo.FileName =  strCommandLineString;
          oStartInfo.Arguments = strArguments;
 
-         bool bIsVistaOrLater = false;
+         bool bRunElevated = false;
          if( Environment.OSVersion.Version.Major >= 6 && 
 				 bRequiresElevation == true ) 
          {
-            bIsVistaOrLater = true;
+            bRunElevated = true;
             oStartInfo.Verb = "runas";
             oStartInfo.WindowStyle  = ProcessWindowStyle.Normal;
             oStartInfo.UseShellExecute = true;
@@ -76,7 +76,7 @@ namespace ProcessThreads
             Thread oStdOutThread = null;
             Thread oStdErrThread = null;
          
-            if( false == bIsVistaOrLater )
+            if( false == bRunElevated )
             {
                oStdOutThread = new Thread( new ThreadStart( ReadStdOut ) );
                oStdErrThread = new Thread( new ThreadStart( ReadStdErr ) );
@@ -99,7 +99,7 @@ namespace ProcessThreads
             }
         
             // Wait for the reader threads
-            if( false == bIsVistaOrLater && m_Process.HasExited )
+            if( false == bRunElevated && m_Process.HasExited )
             {
                oStdOutThread.Join();
                oStdErrThread.Join();
